@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using HarmonyLib; // Patching library.
+using UnityEngine; // Object things.
+
+namespace ULTRARandomizer.Patches
+{
+    /// <summary>
+    /// Runs before LevelNamePopup.NameAppear so the popup shows the swapped layer and level names.
+    /// </summary>
+    [HarmonyPatch(typeof(LevelNamePopup), "NameAppear")]
+    public class RandomLevelPopUP
+    {
+        public static bool Prefix(ref string ___layerString, ref string ___nameString, ref LevelNamePopup __instance)
+        {
+            if (!ULTRARandomizerPlugin.globalEnabled)
+                return true;
+            if(!ULTRARandomizerPlugin.RandomizeText)
+                return true;
+            
+            // The original layer title is saved before overwriting so it can join the shared text
+            // pool.
+            string storageFirst = ___layerString;
+            ___nameString = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            ___layerString = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            string StorageNext = ___nameString;
+             
+            // Adding only unseen strings keeps the pool free of duplicates, so each text has equal
+            // weight.
+            if (!ULTRARandomizerPlugin.lesTexts.Contains(storageFirst))
+            {
+                ULTRARandomizerPlugin.lesTexts.Add(storageFirst);
+            }
+            if (!ULTRARandomizerPlugin.lesTexts.Contains(StorageNext))
+            {
+                ULTRARandomizerPlugin.lesTexts.Add(StorageNext);
+            }
+            // These picks go into locals only and change nothing shown.
+            storageFirst = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            StorageNext = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+
+            return true;
+
+
+        }
+
+       
+
+    }
+}
