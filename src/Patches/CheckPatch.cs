@@ -30,11 +30,9 @@ namespace ULTRARandomizer.Patches
                 return;
             if(!ULTRARandomizerPlugin.doPlayerHealth)
                 return;
-            // This adds health on top of what the original method already added, so a heal within
-            // the cap counts twice.
             if (HealthBefore + health <= ULTRARandomizerPlugin.currentMaxHealth)
             {
-                MonoSingleton<NewMovement>.Instance.hp += health;
+                MonoSingleton<NewMovement>.Instance.hp = HealthBefore + health;
             }
             // The clamp runs afterward, so the result never goes above currentMaxHealth.
             if (MonoSingleton<NewMovement>.Instance.hp > ULTRARandomizerPlugin.currentMaxHealth)

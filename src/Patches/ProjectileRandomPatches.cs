@@ -64,8 +64,7 @@ namespace ULTRARandomizer.Patches
             instantiatedProjectile.friendly = __instance.friendly;
             // Both projectiles share the same already-hit collection.
             instantiatedProjectile.alreadyHitEnemies = __instance.alreadyHitEnemies;
-            // Target comes from the prefab, not from the projectile being replaced.
-            instantiatedProjectile.target = spudgieProjectile.target;
+            instantiatedProjectile.target = __instance.target;
             UnityEngine.Object.Destroy(__instance.gameObject);
             return false;
         }

@@ -168,8 +168,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
             ButtonField refreshBeams = new ButtonField(BeamsPanel, "refresh", "button.beams.refresh");
             refreshBeams.onClick += RefreshBeams_onClick;
 
-            // This panel reuses the "panel.beamrandomizer" guid of the beams panel above.
-            ExplosionPanel = new ConfigPanel(panel, "explosion randomizer", "panel.beamrandomizer");
+            ExplosionPanel = new ConfigPanel(panel, "explosion randomizer", "panel.explosionrandomizer");
             ButtonField refreshExp = new ButtonField(ExplosionPanel, "refresh", "button.explosions.refresh");
             refreshExp.onClick += RefreshExplosions_onClick;
             
@@ -183,9 +182,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
 
             dontKillYourself = new BoolField(panel, "dont kill yourself (basically wont change deco proj", "field.nokys", true);
 
-            // The trailing false is passed as an extra constructor argument, unlike the other
-            // toggles in this panel.
-            BoolField randomImages = new BoolField(panel, "randomize images", "field.random.images", false, false);
+            BoolField randomImages = new BoolField(panel, "randomize images", "field.random.images", false);
 
             ChangeMusic = new BoolField(panel, "randomize music", "field.random.music", false);
 
@@ -335,11 +332,11 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
 
         private static void RandomizeText_onValueChange(BoolField.BoolValueChangeEvent data)
         {
+            ULTRARandomizerPlugin.RandomizeText = data.value;
             if (data.value)
             {
                 ULTRARandomizerPlugin.ChangeText();
             }
-            ULTRARandomizerPlugin.RandomizeText = data.value;
         }
 
         private static void EnemiesRandomBool_onValueChange(BoolField.BoolValueChangeEvent data)
