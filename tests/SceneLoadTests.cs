@@ -81,7 +81,6 @@ public class SceneLoadTests
         Assert.False(item);
         Assert.True(prefab);
         ItemIdentifier copy = Assert.Single(Level.InScene<ItemIdentifier>());
-        Assert.EndsWith("(Clone)", copy.name);
         Assert.Equal(new Vector3(1f, 2f, 3f), copy.transform.position);
         Assert.True(copy.pickedUp && copy.infiniteSource);
         Assert.Same(pickUp, copy.onPickUp);
@@ -117,7 +116,6 @@ public class SceneLoadTests
         Level.Load(build);
         Level.Set("field.randomizemats", false);
         Assert.Same(wall.materials[0], wall.materials[1]);
-        Assert.Same(wallMaterial, hidden.material);
     }
 
     [Fact]

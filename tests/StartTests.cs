@@ -11,6 +11,7 @@ using ULTRARandomizer;
 using ULTRARandomizer.PluginConfiguratorCOnfig;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Random = UnityEngine.Random;
 
@@ -74,9 +75,12 @@ public class StartTests
     public void DisabledLeavesSceneLoadsAndPatchesAlone()
     {
         Level.Set("field.randomizetext", true);
+        Level.Set("field.random.images", true);
         Level.Set("field.enabled", false);
         TextMeshProUGUI title = null;
         HudMessageReceiver hud = null;
+        Image icon = null;
+        new Sprite();
         Level.Load(() =>
         {
             Level.Add<CheatsManager>("Cheats");
@@ -84,12 +88,15 @@ public class StartTests
             title.text = "Title";
             hud = Level.Add<HudMessageReceiver>("Hud");
             hud.text = title;
+            icon = Level.Add<Image>("Icon");
         });
         Assert.Empty(MonoSingleton<CheatsManager>.Instance.menu);
         Assert.Equal("Title", title.text);
+        Assert.Null(icon.sprite);
         hud.ShowHudMessage("Hello");
         Assert.Equal("Hello", title.text);
         Level.Set("field.enabled", true);
+        Level.Set("field.random.images", false);
         Level.Set("field.randomizetext", false);
     }
 
