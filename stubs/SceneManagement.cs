@@ -45,7 +45,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject gameObject in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.scene == activeScene))
             {
-                Object.Destroy(gameObject);
+                Engine.Destroy(gameObject);
             }
             activeScene = new Scene(sceneName);
             buildLevel?.Invoke(sceneName);

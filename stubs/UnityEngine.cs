@@ -51,9 +51,10 @@ namespace UnityEngine
             return Engine.Clone(original, t => t.SetParent(parent, worldPositionStays));
         }
 
+        /// <summary>Takes effect at the end of the current frame; until then the object is alive.</summary>
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj);
+            Engine.pendingDestroys.Add(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -360,13 +361,14 @@ namespace UnityEngine
 
     /// <summary>
     /// Stub-only: the engine's own loop. Tracks live objects, sends messages, and runs a frame
-    /// when the host calls Step: pending Starts first, then coroutines.
+    /// when the host calls Step: pending Starts first, then coroutines, then pending Destroys.
     /// </summary>
     public static class Engine
     {
         internal static readonly List<Object> live = new List<Object>();
         private static readonly List<IEnumerator> coroutines = new List<IEnumerator>();
         private static List<Component> pendingStarts = new List<Component>();
+        internal static readonly List<Object> pendingDestroys = new List<Object>();
 
         public static void Step()
         {
@@ -383,6 +385,8 @@ namespace UnityEngine
                     Advance(routine);
                 }
             }
+            pendingDestroys.ToList().ForEach(Destroy);
+            pendingDestroys.Clear();
         }
 
         internal static void Run(IEnumerator routine)

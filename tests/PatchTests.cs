@@ -87,9 +87,9 @@ public class PatchTests
         {
             scanner = Texted<ScanningStuff>("Scanner");
             Level.Private(scanner, "readingText", scanner.GetComponentInChildren<TMP_Text>());
-            page = Texted<EnemyInfoPage>("Page");
-            Level.Private(page, "enemyPageTitle", page.GetComponentInChildren<TMP_Text>());
-            Level.Private(page, "enemyPageContent", page.gameObject.AddComponent<TextMeshProUGUI>());
+            page = Level.Add<EnemyInfoPage>("Page");
+            Level.Private(page, "enemyPageTitle", Level.Add<TextMeshProUGUI>("Title"));
+            Level.Private(page, "enemyPageContent", Level.Add<TextMeshProUGUI>("Content"));
             popup = Texted<LevelNamePopup>("Popup");
             Level.Private(popup, "layerString", "LAYER 0");
             Level.Private(popup, "nameString", "0-1");
@@ -100,8 +100,7 @@ public class PatchTests
         popup.NameAppear();
         Level.Set("field.randomizetext", false);
         Assert.StartsWith("pool ", scanner.GetComponentInChildren<TMP_Text>().text);
-        Assert.StartsWith("pool ", page.GetComponentInChildren<TMP_Text>().text);
-        Assert.StartsWith("pool ", page.GetComponent<TextMeshProUGUI>().text);
+        Assert.All(new[] { "enemyPageTitle", "enemyPageContent" }, field => Assert.StartsWith("pool ", ((TMP_Text)Level.Private(page, field)).text));
         Assert.All(popup.GetComponentInChildren<TMP_Text>().text.Split('\n'), line => Assert.StartsWith("pool ", line));
         Assert.Subset(ULTRARandomizerPlugin.lesTexts.ToHashSet(), new[] { "book text", "about filth", "LAYER 0" }.ToHashSet());
     }

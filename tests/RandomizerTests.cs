@@ -15,18 +15,19 @@ public class RandomizerTests
 {
     private static void Refresh(string button) => Level.Field<ButtonField>(button).Click();
 
-    /// <summary>Refreshes a panel, leaves on only the toggles of the given objects, and steps frames with the cheat on.</summary>
-    private static void WithCheat<T>(string cheat, string refresh, Dictionary<BoolField, T> toggles, int frames, params T[] on)
+    /// <summary>Refreshes a panel, leaves on only the toggles of the given objects, and steps two
+    /// frames with the cheat on: what the first made is still there after the second.</summary>
+    private static void WithCheat<T>(string cheat, string refresh, Dictionary<BoolField, T> toggles, params T[] on)
     {
         Refresh(refresh);
         Level.Only(toggles, on);
         Level.Cheat("UltraRandomizer.randomize_" + cheat);
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.Step();
-        }
+        Engine.Step();
+        Component[] made = Level.InScene<Component>().ToArray();
+        Engine.Step();
         Level.Cheat("UltraRandomizer.randomize_" + cheat);
         Level.Only(toggles);
+        Assert.All(made, component => Assert.True(component));
     }
 
     [Fact]
@@ -74,7 +75,7 @@ public class RandomizerTests
             original.isBoss = original.puppet = true;
             original.gameObject.AddComponent<Idol>().target = guarded;
         }, 0);
-        WithCheat("enemies", "button.refresh", Fields.enemies, 2, idol);
+        WithCheat("enemies", "button.refresh", Fields.enemies, idol);
 
         Assert.False(original);
         Assert.True(guarded);
@@ -173,7 +174,7 @@ public class RandomizerTests
             main = Level.Add<UnlockBestiary>("Main");
             other = Level.Add<UnlockBestiary>("Other");
         }, 0);
-        WithCheat("enemies", "button.refresh", Fields.enemies, 2, stray);
+        WithCheat("enemies", "button.refresh", Fields.enemies, stray);
         Assert.False(main);
         Assert.True(other);
         EnemyIdentifier enemy = Assert.Single(Level.InScene<EnemyIdentifier>());
@@ -196,7 +197,7 @@ public class RandomizerTests
             beam.target = target;
             beam.beamType = 2;
         }, 0);
-        WithCheat("beams", "button.beams.refresh", Fields.beams, 1, rail);
+        WithCheat("beams", "button.beams.refresh", Fields.beams, rail);
         Assert.False(beam);
         RevolverBeam copy = Assert.Single(Level.InScene<RevolverBeam>());
         Assert.Equal("Rail(Clone)Random", copy.name);
@@ -211,7 +212,7 @@ public class RandomizerTests
         Random.InitState(22);
         for (int i = 0; i < 20; i++)
         {
-            Level.Prefab<ExplosionController>("Fire explosion " + i);
+            Level.Prefab<ExplosionController>((i < 10 ? "Fire " : "") + "explosion " + i);
         }
         ExplosionController boom = null;
         Level.Load(() =>
@@ -219,7 +220,7 @@ public class RandomizerTests
             Level.Add<CheatsManager>("Cheats");
             boom = Level.Add<ExplosionController>("Boom", new Vector3(0f, 3f, 0f));
         }, 0);
-        WithCheat("explosions", "button.explosions.refresh", Fields.explosions, 1);
+        WithCheat("explosions", "button.explosions.refresh", Fields.explosions);
         Assert.False(boom);
         ExplosionController copy = Assert.Single(Level.InScene<ExplosionController>());
         Assert.DoesNotContain("fire", copy.name.ToLower());
@@ -244,7 +245,7 @@ public class RandomizerTests
             shot.turnSpeed = 7f;
             deco = Level.Add<Projectile>("Decorative shot");
         }, 0);
-        WithCheat("projectiles", "button.proj.refresh", Fields.projectiles, 1, orb);
+        WithCheat("projectiles", "button.proj.refresh", Fields.projectiles, orb);
         Assert.False(shot);
         Assert.True(deco);
         Projectile copy = Level.InScene<Projectile>().Single(p => p != deco);
@@ -258,8 +259,11 @@ public class RandomizerTests
     [Fact]
     public void NailStartIsReplacedKeepingItsStateAndVelocity()
     {
-        Nail nail = null;
+        Nail prefab = Level.Prefab<Nail>("Saw"), nail = null;
+        prefab.weaponType = "sawlauncher";
+        prefab.gameObject.AddComponent<Rigidbody>();
         Level.Set("field.random.nails", true);
+        Random.InitState(1);
         Level.Load(() =>
         {
             nail = Level.Add<Nail>("Nail", new Vector3(5f, 1f, 0f));
@@ -267,10 +271,12 @@ public class RandomizerTests
             nail.originalVelocity = new Vector3(0f, 0f, 9f);
             nail.gameObject.AddComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 8f);
         });
+        Nail copy = Assert.Single(Level.InScene<Nail>());
+        Engine.Step();
         Level.Set("field.random.nails", false);
         Assert.False(nail);
-        Nail copy = Assert.Single(Level.InScene<Nail>());
-        Assert.Equal("Nail(Clone)Random", copy.name);
+        Assert.True(copy);
+        Assert.Equal("Saw(Clone)Random", copy.name);
         Assert.Equal(new Vector3(5f, 1f, 0f), copy.transform.position);
         Assert.Equal("nailgun", copy.weaponType);
         Assert.Equal(new Vector3(0f, 0f, 9f), copy.originalVelocity);

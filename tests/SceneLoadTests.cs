@@ -66,30 +66,39 @@ public class SceneLoadTests
     [Fact]
     public void ItemsOfTheSceneAreReplacedInPlaceKeepingTheirState()
     {
-        ItemIdentifier prefab = Level.Prefab<ItemIdentifier>("Soap");
-        ItemIdentifier item = null;
+        ItemIdentifier prefab = Level.Prefab<ItemIdentifier>("Soap"), key = null, skull = null;
         UnityEvent pickUp = new UnityEvent();
         Level.Set("field.random.items", true);
+        Random.InitState(16);
         Level.Load(() =>
         {
-            item = Level.Add<ItemIdentifier>("Skull", new Vector3(1f, 2f, 3f));
-            item.pickedUp = item.infiniteSource = true;
-            item.onPickUp = pickUp;
-            item.itemType = 4;
+            key = Level.Add<ItemIdentifier>("Blue key", new Vector3(1f, 2f, 3f));
+            key.pickedUp = key.infiniteSource = true;
+            key.onPickUp = pickUp;
+            key.itemType = 4;
+            skull = Level.Add<ItemIdentifier>("Red skull", new Vector3(5f, 0f, 5f));
         });
         Level.Set("field.random.items", false);
-        Assert.False(item);
+        Assert.False(key || skull);
         Assert.True(prefab);
-        ItemIdentifier copy = Assert.Single(Level.InScene<ItemIdentifier>());
-        Assert.Equal(new Vector3(1f, 2f, 3f), copy.transform.position);
-        Assert.True(copy.pickedUp && copy.infiniteSource);
-        Assert.Same(pickUp, copy.onPickUp);
-        Assert.Equal(4, copy.itemType);
+        ItemIdentifier[] copies = Level.InScene<ItemIdentifier>().ToArray();
+        Assert.Equal(new[] { "Soap(Clone)", "Blue key(Clone)" }, copies.Select(c => c.name));
+        Assert.Equal(new Vector3(1f, 2f, 3f), copies[0].transform.position);
+        Assert.True(copies[0].pickedUp && copies[0].infiniteSource);
+        Assert.Same(pickUp, copies[0].onPickUp);
+        Assert.Equal(4, copies[0].itemType);
+        Assert.Equal(new Vector3(5f, 0f, 5f), copies[1].transform.position);
+        Assert.False(copies[1].pickedUp);
     }
 
     [Fact]
     public void MaterialsChangeAtOnceAndOnLoadButNotParticlesOrLayer19()
     {
+        Random.InitState(9);
+        for (int i = 0; i < 100; i++)
+        {
+            new Material();
+        }
         Material wallMaterial = new Material(), otherMaterial = new Material();
         Renderer wall = null, smoke = null, hidden = null;
         Action build = () =>
@@ -147,45 +156,27 @@ public class SceneLoadTests
         Assert.Same(mesh, rock.mesh);
     }
 
-    private static NewMovement Player(float min, float max)
+    [Fact]
+    public void PlayerHealthIsRolledOnLoadAndRespawnAndCapsHeals()
     {
-        Level.Field<FloatField>("field.miniumumhealth").Edit(min);
-        Level.Field<FloatField>("field.maximumhealth").Edit(max);
+        Level.Field<FloatField>("field.miniumumhealth").Edit(10f);
+        Level.Field<FloatField>("field.maximumhealth").Edit(20f);
         Level.Set("field.playerhealthrandom", true);
         NewMovement player = null;
         Level.Load(() => player = Level.Add<NewMovement>("Player"));
-        return player;
-    }
-
-    private static void ResetPlayerHealth()
-    {
-        Level.Set("field.playerhealthrandom", false);
-        Level.Field<FloatField>("field.miniumumhealth").Edit(0f);
-        Level.Field<FloatField>("field.maximumhealth").Edit(100f);
-    }
-
-    [Fact]
-    public void PlayerHealthIsRolledOnLoadAndRespawn()
-    {
-        NewMovement player = Player(10f, 20f);
         Assert.InRange(player.hp, 10, 19);
         Assert.Equal(player.hp, ULTRARandomizerPlugin.currentMaxHealth);
         player.Respawn();
         Assert.InRange(player.hp, 10, 19);
         Assert.Equal(player.hp, ULTRARandomizerPlugin.currentMaxHealth);
-        ResetPlayerHealth();
-    }
-
-    [Fact]
-    public void AHealBelowTheCapCountsOnceAndOneAboveStopsAtIt()
-    {
-        NewMovement player = Player(60f, 61f);
-        player.hp = 50;
-        player.GetHealth(5);
-        Assert.Equal(55, player.hp);
+        player.hp = 5;
+        player.GetHealth(2);
+        Assert.Equal(7, player.hp);
         player.GetHealth(20);
-        Assert.Equal(60, player.hp);
-        ResetPlayerHealth();
+        Assert.Equal(ULTRARandomizerPlugin.currentMaxHealth, player.hp);
+        Level.Set("field.playerhealthrandom", false);
+        Level.Field<FloatField>("field.miniumumhealth").Edit(0f);
+        Level.Field<FloatField>("field.maximumhealth").Edit(100f);
     }
 
     [Fact]
@@ -246,26 +237,28 @@ public class SceneLoadTests
     }
 
     [Fact]
-    public void TextsGetCollectedFontsWhenToggledAndOnLoad()
+    public void TextsGetFontsCollectedFromTheLevelWhenToggledAndOnLoad()
     {
-        Random.InitState(13);
-        TMP_FontAsset tmpFont = new TMP_FontAsset();
-        Font font = new Font();
-        ULTRARandomizerPlugin.fontsAssets.AddRange(Enumerable.Range(0, 100).Select(_ => new TMP_FontAsset()));
-        ULTRARandomizerPlugin.fonts.AddRange(Enumerable.Range(0, 100).Select(_ => new Font()));
+        Random.InitState(3);
+        ULTRARandomizerPlugin.fontsAssets.Clear();
+        ULTRARandomizerPlugin.fonts.Clear();
+        TMP_FontAsset tmpFont = new TMP_FontAsset(), otherTmpFont = new TMP_FontAsset();
+        Font font = new Font(), otherFont = new Font();
         TextMeshProUGUI title = null;
         Text label = null;
         Action build = () =>
         {
             title = Level.Add<TextMeshProUGUI>("Title");
             title.font = tmpFont;
+            Level.Add<TextMeshProUGUI>("Other title").font = otherTmpFont;
             label = Level.Add<Text>("Label");
             label.font = font;
+            Level.Add<Text>("Other label").font = otherFont;
         };
         Level.Load(build);
         Level.Set("field.randomizefonts", true);
-        Assert.Contains(title.font, ULTRARandomizerPlugin.fontsAssets.Where(asset => asset != tmpFont));
-        Assert.Contains(label.font, ULTRARandomizerPlugin.fonts.Where(asset => asset != font));
+        Assert.Same(otherTmpFont, title.font);
+        Assert.Same(otherFont, label.font);
         Level.Load(build);
         Level.Set("field.randomizefonts", false);
         Assert.NotSame(tmpFont, title.font);

@@ -20,7 +20,7 @@ namespace Tests;
 public class StartTests
 {
     [Fact]
-    public void StartBuildsTheMenuAndAppliesEveryPatch()
+    public void StartBuildsTheMenuWithEachPanelUnderItsOwnGuidAndAppliesEveryPatch()
     {
         Assert.Equal("Randomizer", Level.Menu.rootPanel.displayName);
         HashSet<Type> applied = Harmony.GetAllPatchedMethods().Select(Harmony.GetPatchInfo)
@@ -28,13 +28,15 @@ public class StartTests
         Type[] declared = typeof(ULTRARandomizerPlugin).Assembly.GetTypes().Where(t => t.IsDefined(typeof(HarmonyPatch))).ToArray();
         Assert.Equal(26, declared.Length);
         Assert.All(declared, patchClass => Assert.Contains(patchClass, applied));
+        Assert.Equal("beam randomizer", Level.Field<ConfigPanel>("panel.beamrandomizer").displayName);
+        Assert.Equal("explosion randomizer", Level.Field<ConfigPanel>("panel.explosionrandomizer").displayName);
     }
 
     [Fact]
     public void SavedSettingsSeedTheFlagsAtTheNextStart()
     {
-        string[] toggles = { "field.enabled", "field.levelrandomize", "field.enemyhealthrandom", "field.playerhealthrandom", "field.randomizetext", "field.randomizemeshes", "field.randomizemats", "field.randomizesounds", "field.randomizefonts" };
-        FieldInfo[] flags = new[] { "globalEnabled", "randomizeLevelOnExit", "DoChangeEnemyHealth", "doPlayerHealth", "RandomizeText", "doMeshes", "doMats", "RandomizeSounds", "randomizeFonts" }
+        string[] toggles = { "field.enabled", "field.levelrandomize", "field.enemyhealthrandom", "field.playerhealthrandom", "field.randomizetext", "field.randomizemeshes", "field.randomizemats", "field.randomizesounds", "field.randomizefonts", "field.random.images" };
+        FieldInfo[] flags = new[] { "globalEnabled", "randomizeLevelOnExit", "DoChangeEnemyHealth", "doPlayerHealth", "RandomizeText", "doMeshes", "doMats", "RandomizeSounds", "randomizeFonts", "RandomizeImages" }
             .Select(typeof(ULTRARandomizerPlugin).GetField).ToArray();
         Level.Load(() => { });
         Array.ForEach(toggles, guid => Level.Field<BoolField>(guid).Toggle());
@@ -42,7 +44,7 @@ public class StartTests
         Level.Field<FloatField>("field.maximumhealth").Edit(50f);
         bool[] saved = toggles.Select(guid => Level.Field<BoolField>(guid).value).ToArray();
         Array.ForEach(flags, flag => flag.SetValue(null, !(bool)flag.GetValue(null)));
-        ULTRARandomizerPlugin.min = 1f;
+        ULTRARandomizerPlugin.min = ULTRARandomizerPlugin.max = 1f;
 
         Fields.SetFields();
 
@@ -55,25 +57,9 @@ public class StartTests
     }
 
     [Fact]
-    public void RandomizeImagesIsSavedLikeTheOtherToggles()
-    {
-        Level.Set("field.random.images", true);
-        ULTRARandomizerPlugin.RandomizeImages = false;
-        Fields.SetFields();
-        Assert.True(ULTRARandomizerPlugin.RandomizeImages);
-        Level.Set("field.random.images", false);
-    }
-
-    [Fact]
-    public void EachPanelIsFoundByItsOwnGuid()
-    {
-        Assert.Equal("beam randomizer", Level.Field<ConfigPanel>("panel.beamrandomizer").displayName);
-        Assert.Equal("explosion randomizer", Level.Field<ConfigPanel>("panel.explosionrandomizer").displayName);
-    }
-
-    [Fact]
     public void DisabledLeavesSceneLoadsAndPatchesAlone()
     {
+        Level.Pool();
         Level.Set("field.randomizetext", true);
         Level.Set("field.random.images", true);
         Level.Set("field.enabled", false);
@@ -114,7 +100,7 @@ public class StartTests
         Assert.All(seen, name => Assert.Matches(@"^Level ([1-9]|1\d|2[0-8]|P-[12]|[012457]-S)$", name));
         Assert.Contains(seen, name => name.StartsWith("Level P-"));
         Assert.Contains(seen, name => name.EndsWith("-S"));
-        Assert.Contains(seen, name => char.IsDigit(name.Last()));
+        Assert.Contains(seen, name => !name.Contains('-'));
     }
 
     [Fact]
