@@ -445,7 +445,7 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
             {
                 continue;
             }
-            Material mat = ULTRARandomizerPlugin.materials[UnityEngine.Random.Range(0, materials.Length)];
+            Material mat = materials[UnityEngine.Random.Range(0, materials.Length)];
             Material[] mats = new Material[r.materials.Length];
             for (int i = 0; i < mats.Length; i++)
             {
@@ -479,6 +479,7 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
 
     public void ChangePlayerHealth()
     {
+        if (!MonoSingleton<NewMovement>.Instance) return;
         MonoSingleton<NewMovement>.Instance.hp = (int)UnityEngine.Random.Range(min, max);
         currentMaxHealth = MonoSingleton<NewMovement>.Instance.hp;
     }

@@ -457,6 +457,11 @@ namespace UnityEngine
                 CopyFields(pair.Key, pair.Value, copies);
             }
             place(root.transform);
+            // Children follow their root to where it is placed.
+            foreach (Transform child in root.transform.Tree().Skip(1))
+            {
+                child.position = child.position + root.transform.position + source.transform.position * -1f;
+            }
             foreach (Transform t in root.transform.Tree().ToList())
             {
                 t.gameObject.components.ToList().ForEach(Wake);

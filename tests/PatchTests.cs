@@ -16,12 +16,15 @@ public class PatchTests
     }
 
     [Fact]
-    public void HudStyleAndCheatTextsShowPooledTexts()
+    public void GameTextsShowPooledTextsAndPoolTheRealOnes()
     {
         HudMessageReceiver hud = null;
         HudMessage message = null;
         StyleHUD style = null;
         CheatBinds binds = null;
+        ScanningStuff scanner = null;
+        EnemyInfoPage page = null;
+        LevelNamePopup popup = null;
         Level.Set("field.randomizetext", true);
         Level.Load(() =>
         {
@@ -31,6 +34,14 @@ public class PatchTests
             message = Level.Add<HudMessage>("Message");
             style = Level.Add<StyleHUD>("Style");
             binds = Level.Add<CheatBinds>("Binds");
+            scanner = Texted<ScanningStuff>("Scanner");
+            Level.Private(scanner, "readingText", scanner.GetComponentInChildren<TMP_Text>());
+            page = Level.Add<EnemyInfoPage>("Page");
+            Level.Private(page, "enemyPageTitle", Level.Add<TextMeshProUGUI>("Title"));
+            Level.Private(page, "enemyPageContent", Level.Add<TextMeshProUGUI>("Content"));
+            popup = Texted<LevelNamePopup>("Popup");
+            Level.Private(popup, "layerString", "LAYER 0");
+            Level.Private(popup, "nameString", "0-1");
         });
         Level.Pool();
         hud.ShowHudMessage("hud text");
@@ -40,10 +51,18 @@ public class PatchTests
         Level.Cheat("UltraRandomizer.randomize_beams");
         Level.Cheat("UltraRandomizer.randomize_beams");
         string styleName = style.GetLocalizedName("style.doublekill"), key = binds.ResolveCheatKey("UltraRandomizer.randomize_beams");
+        scanner.ScanBook("book text", false, 1);
+        page.DisplayInfo(new SpawnableObject { objectName = "Filth", description = "about filth" });
+        popup.NameAppear();
+        EnemyIdentifier boss = Level.Add<EnemyIdentifier>("Boss");
+        boss.enemyType = EnemyType.GabrielSecond;
+        BossHealthBar bar = boss.gameObject.AddComponent<BossHealthBar>();
         Level.Set("field.randomizetext", false);
         TMP_Text cheatName = MonoSingleton<CheatsManager>.Instance.menu["UltraRandomizer.randomize_beams"].item.longName;
-        Assert.All(new[] { hud.text.text, message.message, message.message2, cheatName.text, styleName, key }, text => Assert.StartsWith("pool ", text));
-        Assert.Subset(ULTRARandomizerPlugin.lesTexts.ToHashSet(), new[] { "hud text", "press", "to jump", "Randomize Beams" }.ToHashSet());
+        Assert.All(new[] { hud.text.text, message.message, message.message2, cheatName.text, styleName, key, scanner.GetComponentInChildren<TMP_Text>().text, bar.bossName }, text => Assert.StartsWith("pool ", text));
+        Assert.All(new[] { "enemyPageTitle", "enemyPageContent" }, field => Assert.StartsWith("pool ", ((TMP_Text)Level.Private(page, field)).text));
+        Assert.All(popup.GetComponentInChildren<TMP_Text>().text.Split('\n'), line => Assert.StartsWith("pool ", line));
+        Assert.Subset(ULTRARandomizerPlugin.lesTexts.ToHashSet(), new[] { "hud text", "press", "to jump", "Randomize Beams", "book text", "about filth", "LAYER 0", "GabrielSecond" }.ToHashSet());
     }
 
     [Fact]
@@ -74,48 +93,6 @@ public class PatchTests
         Assert.Same(lines[1], lines[0].nextInChain);
         Assert.Same(lines[1], Level.Private(controller, "previousSubtitle"));
         Assert.Contains("second", ULTRARandomizerPlugin.lesTexts);
-    }
-
-    [Fact]
-    public void BookInfoPageAndLevelNameShowPooledTexts()
-    {
-        ScanningStuff scanner = null;
-        EnemyInfoPage page = null;
-        LevelNamePopup popup = null;
-        Level.Set("field.randomizetext", true);
-        Level.Load(() =>
-        {
-            scanner = Texted<ScanningStuff>("Scanner");
-            Level.Private(scanner, "readingText", scanner.GetComponentInChildren<TMP_Text>());
-            page = Level.Add<EnemyInfoPage>("Page");
-            Level.Private(page, "enemyPageTitle", Level.Add<TextMeshProUGUI>("Title"));
-            Level.Private(page, "enemyPageContent", Level.Add<TextMeshProUGUI>("Content"));
-            popup = Texted<LevelNamePopup>("Popup");
-            Level.Private(popup, "layerString", "LAYER 0");
-            Level.Private(popup, "nameString", "0-1");
-        });
-        Level.Pool();
-        scanner.ScanBook("book text", false, 1);
-        page.DisplayInfo(new SpawnableObject { objectName = "Filth", description = "about filth" });
-        popup.NameAppear();
-        Level.Set("field.randomizetext", false);
-        Assert.StartsWith("pool ", scanner.GetComponentInChildren<TMP_Text>().text);
-        Assert.All(new[] { "enemyPageTitle", "enemyPageContent" }, field => Assert.StartsWith("pool ", ((TMP_Text)Level.Private(page, field)).text));
-        Assert.All(popup.GetComponentInChildren<TMP_Text>().text.Split('\n'), line => Assert.StartsWith("pool ", line));
-        Assert.Subset(ULTRARandomizerPlugin.lesTexts.ToHashSet(), new[] { "book text", "about filth", "LAYER 0" }.ToHashSet());
-    }
-
-    [Fact]
-    public void BossBarShowsAPooledNameAndPoolsTheRealOne()
-    {
-        Level.Set("field.randomizetext", true);
-        Level.Pool();
-        EnemyIdentifier boss = Level.Add<EnemyIdentifier>("Boss");
-        boss.enemyType = EnemyType.GabrielSecond;
-        BossHealthBar bar = boss.gameObject.AddComponent<BossHealthBar>();
-        Level.Set("field.randomizetext", false);
-        Assert.StartsWith("pool ", bar.bossName);
-        Assert.Contains("GabrielSecond", ULTRARandomizerPlugin.lesTexts);
     }
 
     [Fact]

@@ -35,9 +35,11 @@ public class RandomizerTests
     {
         SpawnableObject stray = Level.Enemy("Stray");
         ExplosionController blast = Level.Prefab<ExplosionController>("Blast");
+        Level.Prefab<ExplosionController>("Blast");
         Level.Load(() => { });
         Refresh("button.refresh");
         Refresh("button.explosions.refresh");
+        Assert.All(Fields.explosions.Keys, toggle => Assert.Same(toggle, Level.Field<BoolField>(toggle.guid)));
         Assert.Equal("Stray label", Fields.enemies.Single(pair => pair.Value == stray).Key.displayName);
         Assert.Equal("Blast", Fields.explosions.Single(pair => pair.Value == blast).Key.displayName);
         Assert.True(Fields.enemies.Single(pair => pair.Value == stray).Key.value);
@@ -59,6 +61,9 @@ public class RandomizerTests
         SpawnableObject idol = Level.Enemy("Idol", EnemyType.Idol);
         idol.gameObject.AddComponent<Idol>();
         idol.gameObject.AddComponent<Machine>().dontDie = true;
+        GameObject body = idol.gameObject;
+        idol.gameObject = GameObject.Prefab("Idol root");
+        body.transform.parent = idol.gameObject.transform;
         EnemyIdentifier original = null, guarded = null;
         Transform wave = null;
         Level.Load(() =>
@@ -80,7 +85,7 @@ public class RandomizerTests
         Assert.False(original);
         Assert.True(guarded);
         EnemyIdentifier copy = Level.InScene<EnemyIdentifier>().Single(e => e != guarded);
-        Assert.Equal("Idol(Clone)Random", copy.name);
+        Assert.Equal("IdolRandom", copy.name);
         Assert.Equal(new Vector3(4f, 0f, 2f), copy.transform.position);
         Assert.Same(wave, copy.transform.parent);
         Assert.True(copy.puppet);
@@ -103,11 +108,14 @@ public class RandomizerTests
         Assert.True(gabriel.sandified);
     }
 
-    private static EnemySpawnRadius Spawner()
+    [Fact]
+    public void SpawnerSpawnsAnEnabledEnemyOnGroundInRangeOrWaitsAndChangeSpawnedSwapsIt()
     {
+        SpawnableObject stray = Level.Enemy("Stray");
         EnemySpawnRadius spawner = null;
         Level.Load(() =>
         {
+            Level.Add<CheatsManager>("Cheats");
             Transform zone = Level.Add<GoreZone>("Gore").transform;
             GameObject own = Level.Prefab<EnemyIdentifier>("Own").gameObject;
             GameObject spawnerObject = new GameObject("Spawner");
@@ -119,48 +127,40 @@ public class RandomizerTests
             spawner.maximumDistance = 2f;
             spawner.spawnCooldown = 3f;
         });
-        return spawner;
-    }
-
-    [Fact]
-    public void SpawnerSpawnsAnEnabledEnemyOnGroundInRangeOrWaits()
-    {
-        SpawnableObject stray = Level.Enemy("Stray");
-        EnemySpawnRadius spawner = Spawner();
         Refresh("button.refresh");
         Level.Only(Fields.enemies, stray);
         spawner.SpawnEnemy();
+        Level.Cheat("UltraRandomizer.randomize_enemies");
+        Level.Set("field.enabled", false);
+        spawner.SpawnEnemy();
+        Level.Set("field.enabled", true);
+        spawner.SpawnEnemy();
         List<GameObject> spawned = (List<GameObject>)Level.Private(spawner, "spawnedObjects");
-        GameObject enemy = Assert.Single(spawned);
-        Assert.Equal("Stray(Clone)", enemy.name);
+        List<EnemyIdentifier> current = (List<EnemyIdentifier>)Level.Private(spawner, "currentEnemies");
+        GameObject enemy = spawned[2];
+        Assert.Equal(new[] { "Own(Clone)", "Own(Clone)", "Stray(Clone)" }, spawned.Select(s => s.name));
         Vector3 position = enemy.transform.position;
         Assert.Equal(0f, position.y);
         Assert.InRange(position.x * position.x + position.z * position.z, 0.99f, 4.01f);
         Assert.Same(spawner.transform.parent, enemy.transform.parent);
         Assert.NotNull(enemy.GetComponent<DontRandomize>());
-        Assert.Contains(enemy.GetComponent<EnemyIdentifier>(), (List<EnemyIdentifier>)Level.Private(spawner, "currentEnemies"));
+        Assert.Contains(enemy.GetComponent<EnemyIdentifier>(), current);
         Assert.Equal(3f, Level.Private(spawner, "cooldown"));
 
         spawner.transform.position = new Vector3(0f, 30f, 0f);
         spawner.SpawnEnemy();
-        Assert.Single(spawned);
+        Assert.Equal(3, spawned.Count);
         Assert.Equal(1f, Level.Private(spawner, "cooldown"));
 
         Level.Only(Fields.enemies);
         spawner.SpawnEnemy();
-        Assert.Equal("Own(Clone)", spawned[1].name);
-    }
+        Level.Cheat("UltraRandomizer.randomize_enemies");
+        Assert.Equal("Own(Clone)", spawned[3].name);
 
-    [Fact]
-    public void ChangeSpawnedSwapsTheEnemyInTheSpawnersList()
-    {
-        Level.Only(Fields.enemies);
-        EnemySpawnRadius spawner = Spawner();
-        spawner.SpawnEnemy();
-        List<EnemyIdentifier> current = (List<EnemyIdentifier>)Level.Private(spawner, "currentEnemies");
         EnemyIdentifier original = current[0], swap = Level.Add<EnemyIdentifier>("Swap");
         ULTRARandomizerPlugin.ChangeSpawned(spawner, swap, original);
-        Assert.Equal(new[] { swap }, current);
+        Assert.Equal(swap, current.Last());
+        Assert.DoesNotContain(original, current);
     }
 
     [Fact]

@@ -119,12 +119,15 @@ public class SceneLoadTests
         Assert.Same(wallMaterial, hidden.material);
 
         Material shown = wall.material;
-        wall.gameObject.AddComponent<EnemySimplifier>().ChangeMaterialNew(EnemySimplifier.MaterialState.enraged, new Material());
-        Assert.Same(shown, wall.material);
+        wall.gameObject.AddComponent<EnemySimplifier>().ChangeMaterialNew(EnemySimplifier.MaterialState.enraged, shown);
+        Assert.NotSame(shown, wall.material);
 
+        Array.ForEach(Resources.FindObjectsOfTypeAll<Material>(), Object.Destroy);
+        Engine.Step();
+        Material late = new Material();
         Level.Load(build);
         Level.Set("field.randomizemats", false);
-        Assert.Same(wall.materials[0], wall.materials[1]);
+        Assert.Same(late, wall.materials[1]);
     }
 
     [Fact]
@@ -162,6 +165,7 @@ public class SceneLoadTests
         Level.Field<FloatField>("field.miniumumhealth").Edit(10f);
         Level.Field<FloatField>("field.maximumhealth").Edit(20f);
         Level.Set("field.playerhealthrandom", true);
+        Level.Load(() => { });
         NewMovement player = null;
         Level.Load(() => player = Level.Add<NewMovement>("Player"));
         Assert.InRange(player.hp, 10, 19);

@@ -11,7 +11,7 @@ namespace ULTRARandomizer.Patches
     class EnemyPatches
     {
         [HarmonyPatch("ChangeMaterialNew")]
-        static bool Prefix(EnemySimplifier.MaterialState stateToTarget, Material newMaterial)
+        static bool Prefix(EnemySimplifier.MaterialState stateToTarget, ref Material newMaterial)
         {
             if (!ULTRARandomizerPlugin.globalEnabled)
                 return true;
@@ -19,7 +19,7 @@ namespace ULTRARandomizer.Patches
             if (!ULTRARandomizerPlugin.doMats)
                 return true;
             newMaterial = ULTRARandomizerPlugin.materials[Random.Range(0, ULTRARandomizerPlugin.materials.Count)];
-            return false;
+            return true;
 
         }
     }
@@ -33,6 +33,10 @@ namespace ULTRARandomizer.Patches
         static bool Prefix(ref EnemySpawnRadius __instance,ref List<GameObject> ___spawnedObjects,
             ref List<EnemyIdentifier> ___currentEnemies ,ref float ___cooldown,ref GoreZone ___gz)
         {
+            if (!ULTRARandomizerPlugin.globalEnabled)
+                return true;
+            if (!ULTRARandomizerPlugin.RandomizeEnemies)
+                return true;
             for (int i = 0; i < 3; i++)
             {
                 var band = Fields.enemies.Where(pair => pair.Key.value).ToList();
@@ -120,7 +124,7 @@ namespace ULTRARandomizer.Patches
             GameObject f = Object.Instantiate(original: m.gameObject, position: __instance.transform.position, rotation: __instance.gameObject.transform.rotation);
 
 
-            EnemyIdentifier id = f.GetComponent<EnemyIdentifier>();
+            EnemyIdentifier id = f.GetComponentInChildren<EnemyIdentifier>();
 
             if (!id)
                 id = f.AddComponent<EnemyIdentifier>();

@@ -18,12 +18,12 @@ namespace ULTRARandomizer.Patches
             if(!ULTRARandomizerPlugin.RandomizeText)
                 return true;
             
-            // The original layer title is saved before overwriting so it can join the shared text
-            // pool.
+            // The original layer title and level name are saved before overwriting so they can join
+            // the shared text pool.
             string storageFirst = ___layerString;
+            string StorageNext = ___nameString;
             ___nameString = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
             ___layerString = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
-            string StorageNext = ___nameString;
              
             // Adding only unseen strings keeps the pool free of duplicates, so each text has equal
             // weight.

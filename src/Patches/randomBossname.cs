@@ -13,7 +13,8 @@ namespace ULTRARandomizer.Patches
     {
         public static bool Prefix(ref BossHealthBar __instance)
         {
-            // Only RandomizeText is checked here; globalEnabled is ignored.
+            if (!ULTRARandomizerPlugin.globalEnabled)
+                return true;
             if (!ULTRARandomizerPlugin.RandomizeText)
                 return true;
             if (__instance == null)
@@ -30,7 +31,7 @@ namespace ULTRARandomizer.Patches
             }
 
             // Keep the bossName in the pool before changing it.
-            if (!ULTRARandomizerPlugin.lesTexts.Contains(__instance.bossName))
+            else if (!ULTRARandomizerPlugin.lesTexts.Contains(__instance.bossName))
             {
                 ULTRARandomizerPlugin.lesTexts.Add(__instance.bossName);
             }

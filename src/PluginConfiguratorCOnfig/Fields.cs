@@ -216,9 +216,9 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
                 if (!explosions.ContainsValue(expa))
                 {
                     var bristol = expa.gameObject.name;
-                    // The guid is built from the object's name, so two explosions with the same
-                    // name get the same guid.
-                    var enabler = new BoolField(ExplosionPanel, bristol, "field.explosion" + expa.name, true, false);
+                    // The toggle's index follows the object's name in the guid, so two explosions
+                    // with the same name get their own guids.
+                    var enabler = new BoolField(ExplosionPanel, bristol, "field.explosion" + expa.name + "." + explosions.Count, true, false);
 
                     explosions.Add(enabler, expa);
                 }
@@ -232,7 +232,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
                 if (!projectiles.ContainsValue(expa))
                 {
                     var bristol = expa.gameObject.name;
-                    var enabler = new BoolField(ProjPanel, bristol, "field.proj" + expa.name, true, false);
+                    var enabler = new BoolField(ProjPanel, bristol, "field.proj" + expa.name + "." + projectiles.Count, true, false);
 
                     projectiles.Add(enabler, expa);
                 }
@@ -246,7 +246,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
                 if (!beams.ContainsValue(expa))
                 {
                     var bristol = expa.gameObject.name;
-                    var enabler = new BoolField(BeamsPanel, bristol, "field.beam" + expa.name, true, false);
+                    var enabler = new BoolField(BeamsPanel, bristol, "field.beam" + expa.name + "." + beams.Count, true, false);
 
                     beams.Add(enabler, expa);
                 }
@@ -255,7 +255,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
 
         /// <summary>
         /// Same scheme as the other refresh buttons, for enemies: the label comes from objectName
-        /// and the guid from the object name.
+        /// and the guid from the object name and the toggle's index.
         /// </summary>
         private static void Refresh_onClick()
         {
@@ -264,7 +264,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
                 if (!enemies.ContainsValue(b))
                 {
                     var bristol = b.objectName;
-                    var enabler = new BoolField(configPanel, bristol, "field.enemy" + b.name, true, false);
+                    var enabler = new BoolField(configPanel, bristol, "field.enemy" + b.name + "." + enemies.Count, true, false);
 
                     enemies.Add(enabler, b);
                 }
