@@ -77,13 +77,12 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
         Harmony.PatchAll();
         Log = base.Logger;
         SceneManager.sceneLoaded += SceneManager_sceneLoaded;
-        Assembly execAssembly = Assembly.GetExecutingAssembly();
 
     }
 
 
 
-    IEnumerator LoadPlushies()
+    IEnumerator LoadSoundtrack()
     {
         Assembly assembly = Assembly.GetExecutingAssembly();
 
@@ -101,16 +100,15 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
                 while ((line = reader.ReadLine()) != null)
                 {
                     string key = line.TrimStart(' ');
-                    string prefabKey = key ?? "";
 
-                    AsyncOperationHandle<SoundtrackSong> plushieHandle = Addressables.LoadAssetAsync<SoundtrackSong>(prefabKey);
-                    yield return new WaitUntil(() => plushieHandle.IsDone);
+                    AsyncOperationHandle<SoundtrackSong> songHandle = Addressables.LoadAssetAsync<SoundtrackSong>(key);
+                    yield return new WaitUntil(() => songHandle.IsDone);
 
-                    if (plushieHandle.Status == AsyncOperationStatus.Succeeded)
+                    if (songHandle.Status == AsyncOperationStatus.Succeeded)
                     {
-                        cleanClips.AddRange(plushieHandle.Result.clips);
-                        battleClips.AddRange(plushieHandle.Result.clips);
-                        bossClips.AddRange(plushieHandle.Result.clips);
+                        cleanClips.AddRange(songHandle.Result.clips);
+                        battleClips.AddRange(songHandle.Result.clips);
+                        bossClips.AddRange(songHandle.Result.clips);
 
                     }
                     else
@@ -122,42 +120,42 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
         }
     }
 
-    public static void CopyOverNecessaryStuff(EnemyIdentifier basething, EnemyIdentifier clonedEnemy)
+    public static void CopyOverNecessaryStuff(EnemyIdentifier originalEnemy, EnemyIdentifier clonedEnemy)
     {
-        clonedEnemy.activateOnDeath = basething.activateOnDeath;
-        clonedEnemy.onDeath = basething.onDeath;
-        clonedEnemy.sandified = basething.sandified;
-        clonedEnemy.puppet = basething.puppet;
-        clonedEnemy.target = basething.target;
-        clonedEnemy.usingDoor = basething.usingDoor;
-        clonedEnemy.transform.parent = basething.transform.parent;
-        clonedEnemy.madness = basething.madness;
-        clonedEnemy.ignorePlayer = basething.ignorePlayer;
-        clonedEnemy.ignoredByEnemies = basething.ignoredByEnemies;
-        clonedEnemy.attackEnemies = basething.attackEnemies;
-        clonedEnemy.dontCountAsKills = basething.dontCountAsKills;
+        clonedEnemy.activateOnDeath = originalEnemy.activateOnDeath;
+        clonedEnemy.onDeath = originalEnemy.onDeath;
+        clonedEnemy.sandified = originalEnemy.sandified;
+        clonedEnemy.puppet = originalEnemy.puppet;
+        clonedEnemy.target = originalEnemy.target;
+        clonedEnemy.usingDoor = originalEnemy.usingDoor;
+        clonedEnemy.transform.parent = originalEnemy.transform.parent;
+        clonedEnemy.madness = originalEnemy.madness;
+        clonedEnemy.ignorePlayer = originalEnemy.ignorePlayer;
+        clonedEnemy.ignoredByEnemies = originalEnemy.ignoredByEnemies;
+        clonedEnemy.attackEnemies = originalEnemy.attackEnemies;
+        clonedEnemy.dontCountAsKills = originalEnemy.dontCountAsKills;
         if (clonedEnemy.enemyType == EnemyType.GabrielSecond)
         {
             clonedEnemy.sandified = true;
         }
 
-        if (basething.enemyType == EnemyType.Idol && clonedEnemy.enemyType == EnemyType.Idol)
+        if (originalEnemy.enemyType == EnemyType.Idol && clonedEnemy.enemyType == EnemyType.Idol)
         {
-            Idol original = basething.GetComponent<Idol>();
+            Idol original = originalEnemy.GetComponent<Idol>();
             clonedEnemy.GetComponent<Idol>().target = original.target;
             clonedEnemy.GetComponent<Idol>().target.Bless();
         }
-        else if (basething.enemyType == EnemyType.Idol && clonedEnemy.enemyType != EnemyType.Idol)
+        else if (originalEnemy.enemyType == EnemyType.Idol && clonedEnemy.enemyType != EnemyType.Idol)
         {
-            Idol original = basething.GetComponent<Idol>();
+            Idol original = originalEnemy.GetComponent<Idol>();
             original.target.Unbless();
         }
 
-        if (!basething.dontCountAsKills)
+        if (!originalEnemy.dontCountAsKills)
         {
-            if (basething.GetComponentInParent<ActivateNextWave>() != null)
+            if (originalEnemy.GetComponentInParent<ActivateNextWave>() != null)
             {
-                clonedEnemy.transform.parent = basething.GetComponentInParent<ActivateNextWave>().transform;
+                clonedEnemy.transform.parent = originalEnemy.GetComponentInParent<ActivateNextWave>().transform;
             }
         }
 
@@ -166,20 +164,20 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
             clonedEnemy.GetComponent<Machine>().dontDie = false;
         }
 
-        if (basething.isBoss || basething.GetComponent<BossHealthBar>())
+        if (originalEnemy.isBoss || originalEnemy.GetComponent<BossHealthBar>())
         {
             clonedEnemy.gameObject.AddComponent<BossHealthBar>();
         }
     }
 
-    public static void CopyOverNecessaryStuffBeam(RevolverBeam basething, RevolverBeam clonedBeam)
+    public static void CopyOverNecessaryStuffBeam(RevolverBeam originalBeam, RevolverBeam clonedBeam)
     {
-        clonedBeam.target = basething.target;
-        clonedBeam.alternateStartPoint = basething.alternateStartPoint;
-        clonedBeam.sourceWeapon = basething.sourceWeapon;
-        clonedBeam.ignoreEnemyType = basething.ignoreEnemyType;
-        clonedBeam.attributes = basething.attributes;
-        clonedBeam.beamType = basething.beamType;
+        clonedBeam.target = originalBeam.target;
+        clonedBeam.alternateStartPoint = originalBeam.alternateStartPoint;
+        clonedBeam.sourceWeapon = originalBeam.sourceWeapon;
+        clonedBeam.ignoreEnemyType = originalBeam.ignoreEnemyType;
+        clonedBeam.attributes = originalBeam.attributes;
+        clonedBeam.beamType = originalBeam.beamType;
     }
 
     private bool IsNumberNumberFormat(string name)
@@ -190,29 +188,27 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
 
 
     
-    public static void ChangeSpawned(EnemySpawnRadius spawner, EnemyIdentifier toSwapwith, EnemyIdentifier original)
+    public static void ChangeSpawned(EnemySpawnRadius spawner, EnemyIdentifier newEnemy, EnemyIdentifier original)
     {
         FieldInfo objectListField = spawner.GetType().GetField("spawnedObjects", BindingFlags.NonPublic | BindingFlags.Instance);
-        FieldInfo objectList2 = spawner.GetType().GetField("currentEnemies", BindingFlags.NonPublic | BindingFlags.Instance);
+        FieldInfo enemyListField = spawner.GetType().GetField("currentEnemies", BindingFlags.NonPublic | BindingFlags.Instance);
 
         if (objectListField!= null)
         {
-            List<GameObject> spawnedObjects = (List<GameObject>)objectListField.GetValue(spawner);
-            List<EnemyIdentifier> spawnedObjects2 = (List<EnemyIdentifier>)objectList2.GetValue(spawner);
-            Log.LogInfo(spawnedObjects2.Count);
-            if (spawnedObjects2.Contains(original))
+            List<EnemyIdentifier> currentEnemies = (List<EnemyIdentifier>)enemyListField.GetValue(spawner);
+            Log.LogInfo(currentEnemies.Count);
+            if (currentEnemies.Contains(original))
             {
-                spawnedObjects2.Add(toSwapwith);
-                spawnedObjects2.Remove(original);
-                objectList2.SetValue(spawner, spawnedObjects2);
-                Log.LogInfo((List<EnemyIdentifier>)objectList2.GetValue(spawner));
+                currentEnemies.Add(newEnemy);
+                currentEnemies.Remove(original);
+                enemyListField.SetValue(spawner, currentEnemies);
+                Log.LogInfo(enemyListField.GetValue(spawner));
             }
         }
     }
     private void GetEnemies()
     {
         enemies.AddRange(Resources.FindObjectsOfTypeAll<SpawnableObject>().ToList());
-        List<EnemyIdentifier> normalEnemies = Resources.FindObjectsOfTypeAll<EnemyIdentifier>().ToList();
         enemies.RemoveAll(enemy => enemy.spawnableObjectType != SpawnableObject.SpawnableObjectDataType.Enemy);
         enemies = enemies.Distinct().ToList();
     }
@@ -224,12 +220,12 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
         targetClips.AddRange(numberNumberClips.Where(clip => !targetClips.Contains(clip)));
     }
 
-    private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1)
+    private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode mode)
     {
         if (!globalEnabled) return;
         if (cleanClips.Count == 0 && bossClips.Count == 0 && battleClips.Count == 0)
         {
-            StartCoroutine(LoadPlushies());
+            StartCoroutine(LoadSoundtrack());
         }
 
         if (MonoSingleton<MusicManager>.Instance && cleanClips.Count != 0 && bossClips.Count != 0 && battleClips.Count != 0 && PluginConfiguratorCOnfig.Fields.ChangeMusic.value)
@@ -286,14 +282,14 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
 
         explosions = Resources.FindObjectsOfTypeAll<ExplosionController>().ToList();
         explosions.Distinct();
-        explosions.RemoveAll(biem => biem.name.ToLower().Contains("fire"));
+        explosions.RemoveAll(explosion => explosion.name.ToLower().Contains("fire"));
 
         if (RandomizeSounds)
         {
             Clips.Clear();
             Clips = Resources.FindObjectsOfTypeAll<AudioClip>().ToList();
-            AudioSource[] audioss = Resources.FindObjectsOfTypeAll<AudioSource>();
-            foreach (AudioSource audioSource in audioss)
+            AudioSource[] audioSources = Resources.FindObjectsOfTypeAll<AudioSource>();
+            foreach (AudioSource audioSource in audioSources)
             {
                 audioSource.clip = Clips[UnityEngine.Random.Range(0, Clips.Count)];
             }
@@ -306,18 +302,18 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
 
         List<ItemIdentifier> itemIdentifiers = Resources.FindObjectsOfTypeAll<ItemIdentifier>().ToList();
         Scene currentScene = SceneManager.GetActiveScene();
-        List<ItemIdentifier> inactiveItems = new List<ItemIdentifier>();
+        List<ItemIdentifier> sceneItems = new List<ItemIdentifier>();
 
         // Find items that belong to the current scene
         foreach (ItemIdentifier itemIdentifier in itemIdentifiers)
         {
             if (itemIdentifier.gameObject.scene == currentScene)
             {
-                inactiveItems.Add(itemIdentifier);
+                sceneItems.Add(itemIdentifier);
             }
         }
 
-        foreach (ItemIdentifier item in inactiveItems)
+        foreach (ItemIdentifier item in sceneItems)
         {
             ItemIdentifier clone = Instantiate(itemIdentifiers[UnityEngine.Random.Range(0, itemIdentifiers.Count)], item.transform.position, item.transform.rotation);
             clone.pickedUp = item.pickedUp;
@@ -369,16 +365,16 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
             fontsAssets.Add(textTMP.font);
             texts.Add(textTMP.text);
         }
-        Text[] textsa = Resources.FindObjectsOfTypeAll<Text>();
-        foreach (Text textTMP in textsa)
+        Text[] uiTexts = Resources.FindObjectsOfTypeAll<Text>();
+        foreach (Text uiText in uiTexts)
         {
-            if (textTMP.gameObject.scene.name == "DontDestroyOnLoad")
+            if (uiText.gameObject.scene.name == "DontDestroyOnLoad")
             {
                 continue;
             }
 
-            fonts.Add(textTMP.font);
-            texts.Add(textTMP.text);
+            fonts.Add(uiText.font);
+            texts.Add(uiText.text);
         }
 
         return texts;
@@ -499,8 +495,7 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
 
     private float CalculateHealthBuffModifier(float enemyHealth, float num, float totalHealth)
     {
-        float healthMod = totalHealth / (enemyHealth * (num > 1f ? 0.75f + num / 4f : num));
-        return healthMod;
+        return totalHealth / (enemyHealth * (num > 1f ? 0.75f + num / 4f : num));
     }
 
     public static void LoadRandomScene()
@@ -509,12 +504,12 @@ public class ULTRARandomizerPlugin : BaseUnityPlugin
         int randomMission = UnityEngine.Random.Range(1, 29);
         
         // Next weighted load chance
-        float rr = UnityEngine.Random.Range(0, 100);
-        if (rr < 82.86f)
+        float roll = UnityEngine.Random.Range(0, 100);
+        if (roll < 82.86f)
         {
             //Normal missions
             SceneHelper.LoadScene(GetMissionName.GetSceneName(randomMission));
-        }else if (rr < 88.57f)
+        }else if (roll < 88.57f)
         {
             //P-1, P-2
             int randomPMission = UnityEngine.Random.Range(666, 668);
