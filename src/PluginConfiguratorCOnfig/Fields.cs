@@ -43,7 +43,7 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
 
 
 
-        private static PluginConfigurator rootPanel;
+        private static PluginConfigurator configurator;
 
         private static ConfigPanel configPanel;
 
@@ -58,27 +58,27 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
         /// </summary>
         public static void SetFields()
         {
-            rootPanel = PluginConfigurator.Create("Randomizer", "com.valvania.randomizer");
-            BoolField enabled = new BoolField(rootPanel.rootPanel, "enabled", "field.enabled", true);
-            configPanel = new ConfigPanel(rootPanel.rootPanel, "enemy Randomizer", "panel.randomizer");
+            configurator = PluginConfigurator.Create("Randomizer", "com.valvania.randomizer");
+            BoolField enabled = new BoolField(configurator.rootPanel, "enabled", "field.enabled", true);
+            configPanel = new ConfigPanel(configurator.rootPanel, "enemy Randomizer", "panel.randomizer");
             ConfigHeader header = new ConfigHeader(configPanel, "if an enemy doesnt appear try loading in a level",24);
 
-            DoChangeEnemyHealth = new BoolField(rootPanel.rootPanel, "randomize Enemy Health", "field.enemyhealthrandom", false);
+            DoChangeEnemyHealth = new BoolField(configurator.rootPanel, "randomize Enemy Health", "field.enemyhealthrandom", false);
 
             // AddChaosCategory creates randomizeText, randomizeMeshes, randomizeMats,
             // randomizeSounds and randomizeFonts; it must run before SetCorrectValues and
             // SetCorrectVoids read them, or those fields are still null.
-            AddChaosCategory(new ConfigPanel(rootPanel.rootPanel, "C H A O S", "panel.chaos"));
+            AddChaosCategory(new ConfigPanel(configurator.rootPanel, "C H A O S", "panel.chaos"));
 
-            doPlayerHealth = new BoolField(rootPanel.rootPanel, "randomize Player Health", "field.playerhealthrandom", false);
+            doPlayerHealth = new BoolField(configurator.rootPanel, "randomize Player Health", "field.playerhealthrandom", false);
 
-            FloatField min = new FloatField(rootPanel.rootPanel, "minimum health", "field.miniumumhealth", 0f);
+            FloatField min = new FloatField(configurator.rootPanel, "minimum health", "field.miniumumhealth", 0f);
 
-            FloatField max = new FloatField(rootPanel.rootPanel, "maximum health", "field.maximumhealth", 100f);
+            FloatField max = new FloatField(configurator.rootPanel, "maximum health", "field.maximumhealth", 100f);
 
-            BoolField randomLevelOnExit = new BoolField(rootPanel.rootPanel, "randomize level on exit", "field.levelrandomize", false);
+            BoolField randomLevelOnExit = new BoolField(configurator.rootPanel, "randomize level on exit", "field.levelrandomize", false);
 
-            ButtonField randomLevelButton = new ButtonField(rootPanel.rootPanel, "go to random level", "button.randomlevel");
+            ButtonField randomLevelButton = new ButtonField(configurator.rootPanel, "go to random level", "button.randomlevel");
 
             ButtonField refresh = new ButtonField(configPanel, "Refresh", "button.refresh");
             refresh.onClick += Refresh_onClick;
@@ -211,44 +211,44 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
         /// </summary>
         private static void RefreshExplosions_onClick()
         {
-            foreach (var expa in ULTRARandomizerPlugin.explosions)
+            foreach (var explosion in ULTRARandomizerPlugin.explosions)
             {
-                if (!explosions.ContainsValue(expa))
+                if (!explosions.ContainsValue(explosion))
                 {
-                    var bristol = expa.gameObject.name;
+                    var label = explosion.gameObject.name;
                     // The toggle's index follows the object's name in the guid, so two explosions
                     // with the same name get their own guids.
-                    var enabler = new BoolField(ExplosionPanel, bristol, "field.explosion" + expa.name + "." + explosions.Count, true, false);
+                    var enabler = new BoolField(ExplosionPanel, label, "field.explosion" + explosion.name + "." + explosions.Count, true, false);
 
-                    explosions.Add(enabler, expa);
+                    explosions.Add(enabler, explosion);
                 }
             }
         }
 
         private static void RefreshProjs_onClick()
         {
-            foreach (var expa in ULTRARandomizerPlugin.projectiles)
+            foreach (var projectile in ULTRARandomizerPlugin.projectiles)
             {
-                if (!projectiles.ContainsValue(expa))
+                if (!projectiles.ContainsValue(projectile))
                 {
-                    var bristol = expa.gameObject.name;
-                    var enabler = new BoolField(ProjPanel, bristol, "field.proj" + expa.name + "." + projectiles.Count, true, false);
+                    var label = projectile.gameObject.name;
+                    var enabler = new BoolField(ProjPanel, label, "field.proj" + projectile.name + "." + projectiles.Count, true, false);
 
-                    projectiles.Add(enabler, expa);
+                    projectiles.Add(enabler, projectile);
                 }
             }
         }
 
         private static void RefreshBeams_onClick()
         {
-            foreach (var expa in ULTRARandomizerPlugin.Beams)
+            foreach (var beam in ULTRARandomizerPlugin.Beams)
             {
-                if (!beams.ContainsValue(expa))
+                if (!beams.ContainsValue(beam))
                 {
-                    var bristol = expa.gameObject.name;
-                    var enabler = new BoolField(BeamsPanel, bristol, "field.beam" + expa.name + "." + beams.Count, true, false);
+                    var label = beam.gameObject.name;
+                    var enabler = new BoolField(BeamsPanel, label, "field.beam" + beam.name + "." + beams.Count, true, false);
 
-                    beams.Add(enabler, expa);
+                    beams.Add(enabler, beam);
                 }
             }
         }
@@ -259,14 +259,14 @@ namespace ULTRARandomizer.PluginConfiguratorCOnfig
         /// </summary>
         private static void Refresh_onClick()
         {
-            foreach (var b in ULTRARandomizerPlugin.enemies)
+            foreach (var enemy in ULTRARandomizerPlugin.enemies)
             {
-                if (!enemies.ContainsValue(b))
+                if (!enemies.ContainsValue(enemy))
                 {
-                    var bristol = b.objectName;
-                    var enabler = new BoolField(configPanel, bristol, "field.enemy" + b.name + "." + enemies.Count, true, false);
+                    var label = enemy.objectName;
+                    var enabler = new BoolField(configPanel, label, "field.enemy" + enemy.name + "." + enemies.Count, true, false);
 
-                    enemies.Add(enabler, b);
+                    enemies.Add(enabler, enemy);
                 }
             }
         }
