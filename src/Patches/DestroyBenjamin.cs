@@ -29,7 +29,7 @@ namespace ULTRARandomizer.Patches
     .Where(pair => pair.Key.value)
     .ToList();
 
-            SpawnableObject spudgie;
+            SpawnableObject chosenEnemy;
 
 
             if (filteredEnemies.Count == 0)
@@ -37,20 +37,20 @@ namespace ULTRARandomizer.Patches
        
                 var randomIndex2 = UnityEngine.Random.Range(0, ULTRARandomizerPlugin.enemies.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.enemies.Count);
-                spudgie= ULTRARandomizerPlugin.enemies[randomIndex2];
+                chosenEnemy= ULTRARandomizerPlugin.enemies[randomIndex2];
             }
             else 
             {
                 var randomIndex = UnityEngine.Random.Range(0, filteredEnemies.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(filteredEnemies.Count);
-                spudgie = filteredEnemies[randomIndex].Value;
+                chosenEnemy = filteredEnemies[randomIndex].Value;
             }
 
         
             // The enemy is always spawned at this fixed world position.
             Vector3 pos = new Vector3(0.3906f, -9.6951f, 651.7464f);
 
-            var instantiatedEnemy = UnityEngine.Object.Instantiate(spudgie.gameObject, pos, spudgie.gameObject.transform.rotation);
+            var instantiatedEnemy = UnityEngine.Object.Instantiate(chosenEnemy.gameObject, pos, chosenEnemy.gameObject.transform.rotation);
             instantiatedEnemy.name += "Random";
             UnityEngine.Object.Destroy(__instance.gameObject);
             // A BossHealthBar is added so the spawned enemy gets a boss bar.

@@ -39,16 +39,16 @@ namespace ULTRARandomizer.Patches
                 return true;
             for (int i = 0; i < 3; i++)
             {
-                var band = Fields.enemies.Where(pair => pair.Key.value).ToList();
+                var enabledEnemies = Fields.enemies.Where(pair => pair.Key.value).ToList();
                 // With no enemies enabled the game's own spawn logic runs unchanged.
-                if (band.Count == 0)
+                if (enabledEnemies.Count == 0)
                 {
                     
                     return true;
                 }
-                int index = Random.Range(0, band.Count);
-                ULTRARandomizerPlugin.Log.LogInfo(band.Count);
-                var b = band[index].Value;
+                int index = Random.Range(0, enabledEnemies.Count);
+                ULTRARandomizerPlugin.Log.LogInfo(enabledEnemies.Count);
+                var chosenEnemy = enabledEnemies[index].Value;
                 Vector3 vector = new Vector3(Random.Range(-1f, 1f), 0f, Random.Range(-1f, 1f)).normalized;
                 RaycastHit raycastHit;
                 // Casts down 25 units from a random point within the spawner's min/max distance;
@@ -56,7 +56,7 @@ namespace ULTRARandomizer.Patches
                 if (Physics.Raycast(__instance.transform.position + vector * Random.Range(__instance.minimumDistance, __instance.maximumDistance), Vector3.down, out raycastHit, 25f, LayerMaskDefaults.Get(LMD.Environment)))
                 {
                     ___cooldown = __instance.spawnCooldown;
-                    GameObject gameObject = Object.Instantiate<GameObject>(b.gameObject, raycastHit.point, Quaternion.identity);
+                    GameObject gameObject = Object.Instantiate<GameObject>(chosenEnemy.gameObject, raycastHit.point, Quaternion.identity);
                     gameObject.transform.SetParent(___gz.transform, true);
                     ___spawnedObjects.Add(gameObject);
                     EnemyIdentifier enemyIdentifier = gameObject.GetComponentInChildren<EnemyIdentifier>();
@@ -104,30 +104,30 @@ namespace ULTRARandomizer.Patches
             if (__instance.gameObject.scene.name == "6e981b1865c649749a610aafc471e198")
                 return true;
             ULTRARandomizerPlugin.Log.LogInfo(__instance.gameObject.name);
-            var band = Fields.enemies.Where(pair => pair.Key.value).ToList();
-            SpawnableObject m;
+            var enabledEnemies = Fields.enemies.Where(pair => pair.Key.value).ToList();
+            SpawnableObject chosenEnemy;
             // With no enemy toggled on, it picks from every collected enemy rather than leaving
             // the original in place.
-            if (band.Count == 0)
+            if (enabledEnemies.Count == 0)
             {
-                int bober = Random.Range(0, ULTRARandomizerPlugin.enemies.Count);
+                int randomIndex = Random.Range(0, ULTRARandomizerPlugin.enemies.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.enemies.Count);
-                m = ULTRARandomizerPlugin.enemies[bober];
+                chosenEnemy = ULTRARandomizerPlugin.enemies[randomIndex];
             }
             else
             {
-                int bober = Random.Range(0, band.Count);
-                ULTRARandomizerPlugin.Log.LogInfo(band.Count);
-                m = band[bober].Value;
+                int randomIndex = Random.Range(0, enabledEnemies.Count);
+                ULTRARandomizerPlugin.Log.LogInfo(enabledEnemies.Count);
+                chosenEnemy = enabledEnemies[randomIndex].Value;
             }
 
-            GameObject f = Object.Instantiate(original: m.gameObject, position: __instance.transform.position, rotation: __instance.gameObject.transform.rotation);
+            GameObject clone = Object.Instantiate(original: chosenEnemy.gameObject, position: __instance.transform.position, rotation: __instance.gameObject.transform.rotation);
 
 
-            EnemyIdentifier id = f.GetComponentInChildren<EnemyIdentifier>();
+            EnemyIdentifier id = clone.GetComponentInChildren<EnemyIdentifier>();
 
             if (!id)
-                id = f.AddComponent<EnemyIdentifier>();
+                id = clone.AddComponent<EnemyIdentifier>();
             else
             {
                 if (id)
@@ -165,37 +165,37 @@ namespace ULTRARandomizer.Patches
                 return true;
             ULTRARandomizerPlugin.Log.LogInfo(__instance.gameObject.name);
 
-            Nail m;
+            Nail chosenNail;
 
-            int bober = Random.Range(0, ULTRARandomizerPlugin.nails.Count);
+            int randomIndex = Random.Range(0, ULTRARandomizerPlugin.nails.Count);
             ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.nails.Count);
-            m = ULTRARandomizerPlugin.nails[bober];
+            chosenNail = ULTRARandomizerPlugin.nails[randomIndex];
 
-            GameObject f = Object.Instantiate(original: m.gameObject, position: __instance.transform.position, rotation: __instance.gameObject.transform.rotation);
+            GameObject clone = Object.Instantiate(original: chosenNail.gameObject, position: __instance.transform.position, rotation: __instance.gameObject.transform.rotation);
 
 
-            Nail nals = f.GetComponent<Nail>();
+            Nail newNail = clone.GetComponent<Nail>();
 
-            nals.sourceWeapon = __instance.sourceWeapon;
-            nals.originalVelocity = __instance.originalVelocity;
-            nals.nbc = __instance.nbc;
-            nals.weaponType = __instance.weaponType;
+            newNail.sourceWeapon = __instance.sourceWeapon;
+            newNail.originalVelocity = __instance.originalVelocity;
+            newNail.nbc = __instance.nbc;
+            newNail.weaponType = __instance.weaponType;
 
-            if (nals.TryGetComponent<Rigidbody>(out var rb) && __instance.TryGetComponent<Rigidbody>(out var other))
+            if (newNail.TryGetComponent<Rigidbody>(out var rb) && __instance.TryGetComponent<Rigidbody>(out var other))
             {
                 rb.velocity = other.velocity;
             }
-            if (nals.sawblade)
+            if (newNail.sawblade)
             {
-                nals.ForceCheckSawbladeRicochet();
+                newNail.ForceCheckSawbladeRicochet();
             }
-            nals.enemy = __instance.enemy;
+            newNail.enemy = __instance.enemy;
             // The suffix stops the copy's own Start from swapping it again.
-            nals.name += "Random";
+            newNail.name += "Random";
 
             Object.Destroy(__instance.gameObject);
 
-            ULTRARandomizerPlugin.Log.LogInfo(nals.name);
+            ULTRARandomizerPlugin.Log.LogInfo(newNail.name);
             return false;
         }
     }

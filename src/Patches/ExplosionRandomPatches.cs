@@ -32,25 +32,25 @@ namespace ULTRARandomizer.Patches
     .Where(pair => pair.Key.value)
     .ToList();
 
-            ExplosionController spudgieExplo;
+            ExplosionController chosenExplosion;
 
 
             if (filteredExplo.Count == 0)
             {
                 var randomIndex2 = UnityEngine.Random.Range(0, ULTRARandomizerPlugin.explosions.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.explosions.Count);
-                spudgieExplo =ULTRARandomizerPlugin.explosions[randomIndex2];
+                chosenExplosion =ULTRARandomizerPlugin.explosions[randomIndex2];
             }
             else
             {
                 var randomIndex = UnityEngine.Random.Range(0, filteredExplo.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(filteredExplo.Count);
-                spudgieExplo = filteredExplo[randomIndex].Value;
+                chosenExplosion = filteredExplo[randomIndex].Value;
             }
 
             // Uses the prefab's own rotation, so only the position of the original explosion
             // carries over.
-            var instantiatedExplosion = UnityEngine.Object.Instantiate(spudgieExplo , __instance.transform.position, spudgieExplo.transform.rotation);
+            var instantiatedExplosion = UnityEngine.Object.Instantiate(chosenExplosion , __instance.transform.position, chosenExplosion.transform.rotation);
             instantiatedExplosion.name += "Random";
             UnityEngine.Object.Destroy(__instance.gameObject);
             // Returning false stops Start running on the original, which is destroyed.

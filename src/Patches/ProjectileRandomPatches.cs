@@ -35,21 +35,21 @@ namespace ULTRARandomizer.Patches
     .Where(pair => pair.Key.value)
     .ToList();
 
-            Projectile spudgieProjectile;
+            Projectile chosenProjectile;
 
             if (filteredProjectiles.Count == 0)
             {
                 var randomIndex2 = UnityEngine.Random.Range(0, ULTRARandomizerPlugin.projectiles.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.projectiles.Count);
-                spudgieProjectile = ULTRARandomizerPlugin.projectiles[randomIndex2];
+                chosenProjectile = ULTRARandomizerPlugin.projectiles[randomIndex2];
             }
             else
             {
                 var randomIndex = UnityEngine.Random.Range(0, filteredProjectiles.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(filteredProjectiles.Count);
-                spudgieProjectile = filteredProjectiles[randomIndex].Value;
+                chosenProjectile = filteredProjectiles[randomIndex].Value;
             }
-            var instantiatedProjectile = UnityEngine.Object.Instantiate(spudgieProjectile , __instance.transform.position , __instance.transform.rotation);
+            var instantiatedProjectile = UnityEngine.Object.Instantiate(chosenProjectile , __instance.transform.position , __instance.transform.rotation);
             // Forward is set again after spawning so the new shot keeps the original heading.
             instantiatedProjectile.transform.forward = __instance.transform.forward;
             instantiatedProjectile.name += "Random";

@@ -29,23 +29,23 @@ namespace ULTRARandomizer.Patches
     .Where(pair => pair.Key.value)
     .ToList();
 
-            RevolverBeam spudgieBeam;
+            RevolverBeam chosenBeam;
 
             if (filteredBeams.Count == 0)
             {
                 var randomIndex2 = UnityEngine.Random.Range(0, ULTRARandomizerPlugin.Beams.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.Beams.Count);
-                spudgieBeam = ULTRARandomizerPlugin.Beams[randomIndex2];
+                chosenBeam = ULTRARandomizerPlugin.Beams[randomIndex2];
             }
             else
             {
                 var randomIndex = UnityEngine.Random.Range(0, filteredBeams.Count);
                 ULTRARandomizerPlugin.Log.LogInfo(filteredBeams.Count);
-                spudgieBeam = filteredBeams[randomIndex].Value;
+                chosenBeam = filteredBeams[randomIndex].Value;
             }
 
             ULTRARandomizerPlugin.Log.LogInfo(ULTRARandomizerPlugin.enemies.Count);
-            var instantiatedBeam = UnityEngine.Object.Instantiate(spudgieBeam, __instance.transform.position, __instance.transform.rotation);
+            var instantiatedBeam = UnityEngine.Object.Instantiate(chosenBeam, __instance.transform.position, __instance.transform.rotation);
             // The suffix must be set before anything can call Start on the clone, or the guard
             // above misses it.
             instantiatedBeam.name += "Random";
