@@ -33,33 +33,29 @@ namespace ULTRARandomizer.Patches
 
                   caption = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
             ULTRARandomizerPlugin.Log.LogInfo(caption);
-            Transform storage = ___container;
-            Subtitle previousSay = ___subtitleLine;
-            Subtitle caller = (previousSay);
-
             // Copies the subtitle line template under the container and keeps its world position.
-            caller = UnityEngine.Object.Instantiate <Subtitle>(previousSay, storage, true);
+            Subtitle subtitle = UnityEngine.Object.Instantiate <Subtitle>(___subtitleLine, ___container, true);
 
-            caller.GetComponentInChildren<TMP_Text>().text = caption;
+            subtitle.GetComponentInChildren<TMP_Text>().text = caption;
 
                   // Without an audio source, the clone keeps the template's distance check object.
                   if (audioSource != null)
             {
-                caller.distanceCheckObject = audioSource;
+                subtitle.distanceCheckObject = audioSource;
             }
-            caller.gameObject.SetActive(true);
+            subtitle.gameObject.SetActive(true);
             // If no subtitle is in the chain, this one starts now; otherwise it plays after the
             // last.
             if (!___previousSubtitle)
             {
-                caller.ContinueChain();
+                subtitle.ContinueChain();
             }
             else
             {
-                ___previousSubtitle.nextInChain = caller;
+                ___previousSubtitle.nextInChain = subtitle;
             }
             // Stored as the chain's tail so the next subtitle links after it.
-            ___previousSubtitle = caller;
+            ___previousSubtitle = subtitle;
 
 
             // Skipping the original keeps the subtitle from showing twice.

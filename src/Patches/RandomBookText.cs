@@ -23,10 +23,9 @@ namespace ULTRARandomizer.Patches
             {
                 ULTRARandomizerPlugin.lesTexts.Add(text);
             }
-            TMP_Text storage = ___readingText;
             // Random.Range with int arguments excludes the upper bound, so the index stays within
             // the list.
-            storage.text = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            ___readingText.text = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
 
 
         }

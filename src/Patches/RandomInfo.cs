@@ -25,11 +25,9 @@ namespace ULTRARandomizer.Patches
                 ULTRARandomizerPlugin.lesTexts.Add(source.description);
             }
 
-            TMP_Text storage = ___enemyPageContent;
             // Title and body are drawn separately and may be the same text.
-            storage.text = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
-            TMP_Text whoToSpy = ___enemyPageTitle;
-            whoToSpy.text = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            ___enemyPageContent.text = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            ___enemyPageTitle.text = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
 
 
         }

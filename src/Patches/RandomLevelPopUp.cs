@@ -20,24 +20,24 @@ namespace ULTRARandomizer.Patches
             
             // The original layer title and level name are saved before overwriting so they can join
             // the shared text pool.
-            string storageFirst = ___layerString;
-            string StorageNext = ___nameString;
+            string originalLayer = ___layerString;
+            string originalName = ___nameString;
             ___nameString = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
             ___layerString = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
              
             // Adding only unseen strings keeps the pool free of duplicates, so each text has equal
             // weight.
-            if (!ULTRARandomizerPlugin.lesTexts.Contains(storageFirst))
+            if (!ULTRARandomizerPlugin.lesTexts.Contains(originalLayer))
             {
-                ULTRARandomizerPlugin.lesTexts.Add(storageFirst);
+                ULTRARandomizerPlugin.lesTexts.Add(originalLayer);
             }
-            if (!ULTRARandomizerPlugin.lesTexts.Contains(StorageNext))
+            if (!ULTRARandomizerPlugin.lesTexts.Contains(originalName))
             {
-                ULTRARandomizerPlugin.lesTexts.Add(StorageNext);
+                ULTRARandomizerPlugin.lesTexts.Add(originalName);
             }
             // These picks go into locals only and change nothing shown.
-            storageFirst = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
-            StorageNext = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            originalLayer = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
+            originalName = ULTRARandomizerPlugin.lesTexts[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.lesTexts.Count)];
 
             return true;
 

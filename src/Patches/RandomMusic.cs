@@ -18,8 +18,8 @@ namespace ULTRARandomizer.Patches
 
             if (!PluginConfiguratorCOnfig.Fields.ChangeMusic.value)
                 return true;
-            // Unlike RandomMusic, the lists are not checked here, so an empty clip list makes the
-            // indexer throw.
+            // Unlike the MusicManager patch, the lists are not checked here, so an empty clip list
+            // makes the indexer throw.
             AudioClip stockClean = ULTRARandomizerPlugin.cleanClips[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.cleanClips.Count)];
             AudioClip stockBattle = ULTRARandomizerPlugin.battleClips[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.battleClips.Count)];
             AudioClip stockBoss = ULTRARandomizerPlugin.bossClips[UnityEngine.Random.Range(0, ULTRARandomizerPlugin.bossClips.Count)];

@@ -13,7 +13,7 @@ namespace ULTRARandomizer.Patches
     {
         [HarmonyPatch("OnEnable")]
         [HarmonyPrefix]
-        public static bool Changethething(ref MusicManager __instance)
+        public static bool RandomizeThemes(ref MusicManager __instance)
         {
             // Music follows only its config field, not globalEnabled.
             if (!PluginConfiguratorCOnfig.Fields.ChangeMusic.value)
